@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DesactivateIfWeb : MonoBehaviour
+{
+    void OnEnable()
+    {
+        if (Application.isMobilePlatform)
+            gameObject.SetActive(false);
+
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class creature
+{
+
+    public string package;
+    public string video;
+    
+
+}
