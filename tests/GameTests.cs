@@ -1,20 +1,11 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class GameTests
+public class GameTests : SceneTest
 {
-    StringWriter output = new StringWriter();
-
-    public GameTests()
-    {
-        Console.SetOut(output);
-        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
-    }
-
     static GameManager Gm => Object.FindObjectOfType<GameManager>();
 
     static Circle[] Free() => Object.FindObjectsOfType<Circle>().Where(c => !c.isOnSnake).ToArray();
@@ -99,7 +90,7 @@ public class GameTests
     [Fact]
     public void QuitRestoresTheMaterialsAndClearsTheVideo()
     {
-        Console.SetIn(new StringReader("wait 0.1\nquit\n"));
+        System.Console.SetIn(new StringReader("wait 0.1\nquit\n"));
         PlayerPrefs.SetInt("_HAVE_VODEO_", 1);
         Program.Main(new string[0]);
         Assert.Equal(new[] { 1f, 1f }, new[] { Gm.spriteMaterial.color.a, Gm.lineMaterial.color.a });

@@ -1,20 +1,11 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class SideTests
+public class SideTests : SceneTest
 {
-    StringWriter output = new StringWriter();
-
-    public SideTests()
-    {
-        Console.SetOut(output);
-        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
-    }
-
     [Fact]
     public void TheFeedIsStored()
     {

@@ -1,17 +1,7 @@
-using System;
-using System.IO;
-using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
-public class UtilTests
+public class UtilTests : SceneTest
 {
-    public UtilTests()
-    {
-        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
-    }
-
     [Fact]
     public void LowerLastScoreKeepsTheBest()
     {
