@@ -79,7 +79,7 @@ namespace UnityEngine
         public static int width = 1280, height = 720;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
@@ -116,15 +116,16 @@ namespace UnityEngine
         static string file;
         static Dictionary<string, object> data;
 
+        static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+
         static Dictionary<string, object> Data
         {
             get
             {
-                string f = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
-                if (f != file)
+                if (file != FilePath)
                 {
-                    file = f;
-                    data = File.Exists(f) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(f)).ToDictionary(p => p.Key, p => p.Value.ValueKind == JsonValueKind.Number ? (object)p.Value.GetInt32() : p.Value.GetString()) : new Dictionary<string, object>();
+                    file = FilePath;
+                    data = File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(file)).ToDictionary(p => p.Key, p => p.Value.ValueKind == JsonValueKind.Number ? (object)p.Value.GetInt32() : p.Value.GetString()) : new Dictionary<string, object>();
                 }
                 return data;
             }
@@ -135,7 +136,7 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Data[key] = value;
         public static void SetString(string key, string value) => Data[key] = value;
         public static void DeleteKey(string key) => Data.Remove(key);
-        public static void Save() => File.WriteAllText(Data == null ? null : file, JsonSerializer.Serialize(data));
+        public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Data));
     }
 
     public class HideInInspector : Attribute
@@ -196,6 +197,8 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            if (activeSelf == value)
+                return;
             activeSelf = value;
             foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToList())
             {
@@ -314,7 +317,11 @@ namespace UnityEngine
     {
         public Vector2 size = Vector2.one;
 
-        public override float Gap(Vector2 p) => Vector2.Distance(Vector2.one, new Vector2(1 + Math.Max(0, Math.Abs(p.x - transform.position.x) - size.x / 2), 1 + Math.Max(0, Math.Abs(p.y - transform.position.y) - size.y / 2)));
+        public override float Gap(Vector2 p)
+        {
+            Vector3 c = transform.position;
+            return Vector2.Distance(default, new Vector2(Math.Max(0, Math.Abs(p.x - c.x) - size.x / 2), Math.Max(0, Math.Abs(p.y - c.y) - size.y / 2)));
+        }
     }
 
     public class RaycastHit2D
@@ -454,7 +461,7 @@ namespace UnityEngine
 
         internal static Collider2D[] Colliders() => Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).ToArray();
 
-        static List<MonoBehaviour> Behaviours() => Object.FindObjectsOfType<MonoBehaviour>().ToList();
+        static MonoBehaviour[] Behaviours() => Object.FindObjectsOfType<MonoBehaviour>();
 
         internal static void StartCoroutine(MonoBehaviour owner, IEnumerator e, string name)
         {
