@@ -10,10 +10,14 @@ public class GameTests : SceneTest
 
     static Circle[] Free() => Object.FindObjectsOfType<Circle>().Where(c => !c.isOnSnake).ToArray();
 
+    static void Point(Vector3 p)
+    {
+        Program.Do($"pointer {p.x} {p.y - 0.3f}");
+    }
+
     static void Eat()
     {
-        Vector3 p = Free().Single().transform.position;
-        Program.Do($"pointer {p.x} {p.y - 0.3f}");
+        Point(Free().Single().transform.position);
         Program.Do("wait 2");
     }
 
@@ -50,7 +54,8 @@ public class GameTests : SceneTest
         Assert.True(circle.isOnSnake);
         Assert.Single(Free());
         Assert.Equal(-90, Gm.GetComponent<Rigidbody2D>().rotation, 1);
-        Program.Do("pointer 0 0");
+        Vector3 head = Gm.transform.position;
+        Point(head * (1 - 1 / Vector3.Distance(head, Vector3.zero)));
         Program.Do("wait 2");
         Assert.True(Vector3.Distance(Gm.transform.position, circle.transform.position) < 0.1f);
         Assert.True(circle.line.enabled);
@@ -64,7 +69,7 @@ public class GameTests : SceneTest
         Program.Start(false);
         Program.Do("click start");
         Eat();
-        Program.Do("pointer 20 0");
+        Point(new Vector3(Free().Single().transform.position.x > Gm.transform.position.x ? -20 : 20, Gm.transform.position.y, 0));
         Program.Do("wait 4");
         Assert.Equal(new[] { "SCORE: 0", "LAST : 1", "BEST : 1" }, new[] { Gm.textScore, Gm.textLastScore, Gm.textBestScore }.Select(t => t.text));
         Assert.Contains("gameOver\nGet very simple leaderboard to use it : http://u3d.as/qxf\nsound gameover", output.ToString());
