@@ -122,9 +122,10 @@ namespace UnityEngine
         {
             get
             {
-                if (file != FilePath)
+                string f = FilePath;
+                if (file != f)
                 {
-                    file = FilePath;
+                    file = f;
                     data = File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(file)).ToDictionary(p => p.Key, p => p.Value.ValueKind == JsonValueKind.Number ? (object)p.Value.GetInt32() : p.Value.GetString()) : new Dictionary<string, object>();
                 }
                 return data;
