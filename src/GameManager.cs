@@ -87,7 +87,7 @@ public class GameManager : MonoBehaviour
         Camera.main.backgroundColor = colorList[colorIndex];
         if (randomColor == true)
         {
-            while (nextColorIndex == colorIndex)
+            while (nextColorIndex == colorIndex && colorList.Count > 1)
             {
                 nextColorIndex = Random.Range(0, colorList.Count);
             }

@@ -39,6 +39,7 @@ public class jsondata : MonoBehaviour
 
 
 
+        PlayerPrefs.SetInt("val", 0);
         foreach (JSONNode slot in data["menu"]["items"])
         {
             

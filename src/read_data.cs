@@ -47,7 +47,7 @@ public class read_data : MonoBehaviour
         }
         foreach (string[] a in split_url)
         {
-            string file_name = a[5];
+            string file_name = a[a.Length - 1];
 
             PlayerPrefs.SetString("file" + split_val, file_name);
             PlayerPrefs.SetInt("split_val", split_val);
@@ -59,7 +59,7 @@ public class read_data : MonoBehaviour
         foreach(string url in url_new)
         {
 
-            WWW www = new WWW(url);
+            using WWW www = new WWW(url);
             yield return www;
             if (!File.Exists(Application.persistentDataPath + "/" + PlayerPrefs.GetString("file" + url_counter)) && www.isDone &&
                string.IsNullOrEmpty(www.error))

@@ -358,7 +358,7 @@ namespace UnityEngine
     {
     }
 
-    public class WWW
+    public class WWW : IDisposable
     {
         static HttpClient client;
         Task task;
@@ -371,6 +371,7 @@ namespace UnityEngine
         public bool isDone => task.IsCompleted;
         public string text => Encoding.UTF8.GetString(bytes);
         internal void Wait() => task.Wait();
+        public void Dispose() => bytes = null;
     }
 
     public static class Engine

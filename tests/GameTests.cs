@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -61,6 +62,18 @@ public class GameTests : SceneTest
         Assert.True(circle.line.enabled);
         Assert.Equal(Gm.transform.position.x, circle.line.positions[1].x, 2);
         Assert.Contains("sound point", output.ToString());
+    }
+
+    [Fact]
+    public void ARandomColourFromOneColourDoesNotHangTheLoad()
+    {
+        Program.Start(false);
+        GameObject head = new GameObject("head");
+        GameManager gm = head.AddComponent<GameManager>();
+        gm.randomColor = true;
+        gm.colorList.Add(Color.white);
+        Assert.True(Task.Run(() => head.SetActive(true)).Wait(1000));
+        Assert.Contains("Warning: Not enough colors in list.", output.ToString());
     }
 
     [Fact]

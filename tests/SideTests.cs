@@ -34,6 +34,17 @@ public class SideTests : SceneTest
     }
 
     [Fact]
+    public void AShortVideoLinkLeavesTheNextOneToDownload()
+    {
+        PlayerPrefs.SetInt("val", 2);
+        PlayerPrefs.SetString("url1", "http://ads.example/racer.mp4");
+        PlayerPrefs.SetString("url2", "http://ads.example/gameads/videos/blocks.mp4");
+        Program.Start(false);
+        Program.Do("wait 0.1");
+        Assert.Equal("blocks.mp4", PlayerPrefs.GetString("FileName2"));
+    }
+
+    [Fact]
     public void TheButtonsDoTheirJobs()
     {
         Program.Start(false);
