@@ -164,7 +164,7 @@ public class GameManager : MonoBehaviour
 
     void Start()
     {
-        exit_counter = (PlayerPrefs.GetInt("video", 1));
+        exit_counter = PlayerPrefs.GetInt("video", 1);
         exit_counter++;
         PlayerPrefs.SetInt("video", exit_counter);
         if (PlayerPrefs.GetInt("video") > PlayerPrefs.GetInt("val"))
@@ -261,8 +261,7 @@ public class GameManager : MonoBehaviour
 
     public Circle GetLastFollow()
     {
-        Circle c = listCirles[listCirles.Count - 1];
-        return c;
+        return listCirles[listCirles.Count - 1];
 
 
 
@@ -279,8 +278,7 @@ public class GameManager : MonoBehaviour
         Circle[] cArray = FindObjectsOfType<Circle>();
         int freeCircles = 0;
        
-        Circle[] cArrayTemp = null;
-        cArrayTemp = System.Array.FindAll(cArray, c => c.isOnSnake == false);
+        Circle[] cArrayTemp = System.Array.FindAll(cArray, c => c.isOnSnake == false);
         if (cArrayTemp != null)
            { freeCircles = cArrayTemp.Length; }
             //if there are none  make another one
@@ -334,7 +332,7 @@ public class GameManager : MonoBehaviour
     public Circle InstantiateCircle()
     {
 
-        GameObject Body = (GameObject)Instantiate(circlePrefab.gameObject);
+        GameObject Body = Instantiate(circlePrefab.gameObject);
         Body.SetActive(false);
         Body.transform.position = Vector3.zero;
         //cerecas
@@ -486,11 +484,10 @@ public class GameManager : MonoBehaviour
         //guardamos en la puntuacion mas alta
         Util.SetLastScore(point);
 
-        Circle c = listCirles[0];
-        Transform t = c.transform;
+        Transform t = listCirles[0].transform;
         t.DOKill();
         //recuperar la escala
-        t.transform.localScale = Vector3.one;
+        t.localScale = Vector3.one;
         //shakescale
         DOShakeGameOver(t, line);
 
@@ -538,11 +535,10 @@ public class GameManager : MonoBehaviour
         //guardamos en la puntuacion mas alta
         Util.SetLastScore(point);
 
-        Circle c = listCirles[0];
-        Transform t = c.transform;
+        Transform t = listCirles[0].transform;
         t.DOKill();
         //recuperar la escala
-        t.transform.localScale = Vector3.one;
+        t.localScale = Vector3.one;
         //shakescale
         DOShakeGameOver(t);
 

@@ -30,7 +30,6 @@ public class jsondata : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
         var data = JSON.Parse(www.text);
-        string action = data["menu"]["items"].Value;
         string status = data["menu"]["status"].Value;
 
         PlayerPrefs.SetString("status", status);
