@@ -428,7 +428,7 @@ public class GameManager : MonoBehaviour
         //rotacion en radianes entre ambos
         float AngleRad = Mathf.Atan2(mouse.y - transform.position.y, mouse.x - transform.position.x);
         //ea rotacion en radianes a grados
-        float angle = (180 / Mathf.PI) * AngleRad;
+        float angle = Mathf.Rad2Deg * AngleRad;
         //se lo damos a la rotacion del rigidbody independientemente de la posicion del objeto 
         rg.rotation = angle;
     }
