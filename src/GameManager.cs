@@ -224,7 +224,7 @@ public class GameManager : MonoBehaviour
         c.a = 0;
         spriteMaterial.color = c;
 
-        //dotween opaflo
+        //dotween opacidad
         lineMaterial.DOFade(1, 0.3f);
         spriteMaterial.DOFade(1, 0.3f);
 
@@ -232,7 +232,7 @@ public class GameManager : MonoBehaviour
 
     public void OnClickedStart()
     {
-        //licameo a 0
+        //menus a 0
         foreach (CanvasGroup canvas in menu_canvasGroups)
         {
             canvas.DOFade(0, 1);
@@ -446,7 +446,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    //sobrecargo para ventureer con la linea
+    //sobrecargo con la linea
     public void GameOver(LineRenderer line)
     {
        
