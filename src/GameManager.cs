@@ -246,8 +246,7 @@ public class GameManager : MonoBehaviour
 
         //start
         listCirles.Add(GetComponent<Circle>());
-        Circle c = InstantiateCircle();
-        c.isOnSnake = false;
+        InstantiateCircle().isOnSnake = false;
 
         StartCoroutine("COUpdate");
         StopCoroutine("_Start");
@@ -313,9 +312,8 @@ public class GameManager : MonoBehaviour
             //clonar los circulos y que tengan movimiento( itentar evitar null de delayed call )
             while (j < listCirles.Count)
             {
-                Circle c = listCirles[j];
                 //miramos hacia dónde nos dirigimos
-                c.DOMove();
+                listCirles[j].DOMove();
                 yield return new WaitForSeconds(0.01f);
                 j++;
             }
@@ -363,8 +361,7 @@ public class GameManager : MonoBehaviour
             //for movil
             if (Application.isMobilePlatform)
             {
-                int touchCount = Input.touchCount;
-                if (touchCount > 0)
+                if (Input.touchCount > 0)
                 {
                     Touch touch = Input.GetTouch(0);
                     switch (touch.phase)
