@@ -119,7 +119,7 @@ public class Circle : MonoBehaviour {
 
     IEnumerator  DOCheck()
     {
-        while (1 > 0)
+        while (true)
         {
             if (circleToFollow != null && line.enabled == true && line != null)
             {

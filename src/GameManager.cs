@@ -305,7 +305,7 @@ public class GameManager : MonoBehaviour
     {
        
 
-        while (1 > 0)
+        while (true)
         {
             yield return 0;
             int j = 0;
@@ -353,7 +353,7 @@ public class GameManager : MonoBehaviour
     {
         
 
-        while (1 > 0)
+        while (true)
         {
             //seguir mouse
             //camar de menor tamaño 
