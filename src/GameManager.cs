@@ -7,7 +7,7 @@ using System.Linq;
 using EasyMobile;
 
 /// <summary>
-/// in onlygame only handles a few orders
+/// runs the game: the head, the circles on the snake, the score and the ads
 /// this are importants scripts of the game
 /// </summary>
 public class GameManager : MonoBehaviour
@@ -134,7 +134,7 @@ public class GameManager : MonoBehaviour
         Color c = textStart.color;
         c.a = 0;
         textStart.color = c;
-        //DOTextui
+        //fade the start text in
         textStart.DOFade(alpha, 0.3f);
 
         //animacion cabeza
@@ -418,7 +418,7 @@ public class GameManager : MonoBehaviour
     //girar fleche alrededor de la cabeza entre cabeza y ratón
     void DOLookAt()
     {
-        // distance from onLook to the camera
+        // distance from the head to the camera
         float distance = cam.transform.position.y - transform.position.y;
         //convertimos a coordenadasde mundo la posicion
         Vector3 mouse = cam.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, distance));
